@@ -1,0 +1,12 @@
+namespace Plugin.App.Enums
+{
+    /// <summary>
+    /// Numpad button type
+    /// </summary>
+    public enum ButtonType
+    {
+        Num,
+        Separation,
+        Clear
+    }
+}
