@@ -28,7 +28,6 @@ namespace Plugin.Sdk.Interfaces
     /// </summary>
     public interface IGeneralConstantsService
     {
-        string IikoUserPin { get; }
     }
 }
 
