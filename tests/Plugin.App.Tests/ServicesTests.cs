@@ -63,6 +63,7 @@ namespace Plugin.App.Tests
             var payment = new PaymentService(new CachingService(), front, Logger.None).GetPayment(GeneralConstantsService.PaymentKey);
 
             Assert.Equal("N-Genius", payment.Name);
+            Assert.Null(new PaymentService(new CachingService(), front, Logger.None).GetPayment("Plugin_UnknownPayment"));
         }
 
         [Fact]

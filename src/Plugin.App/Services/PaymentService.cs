@@ -41,7 +41,7 @@ namespace Plugin.App.Services
                     }
                 });
 
-                _logger.Information($"Add payment type [{paymentType.Name}] to cache");
+                _logger.Information($"Add payment type [{paymentType?.Name}] to cache");
 
                 return paymentType;
             });
