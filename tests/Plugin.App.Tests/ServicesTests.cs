@@ -9,6 +9,7 @@ using Plugin.App.Models;
 using Plugin.App.Services;
 using Plugin.Sdk.Models;
 using Resto.Front.Api;
+using Serilog;
 using Serilog.Core;
 using Xunit;
 
@@ -37,13 +38,28 @@ namespace Plugin.App.Tests
         {
             var front = new FrontStandIn();
             var order = new FrontStandIn.Order { Number = 7, ResultSum = 10m };
+            var next = new FrontStandIn.Order { Number = 8, ResultSum = 10m };
             front.Orders.Add(order);
-            using var orderService = new OrderService(Logger.None, front.AuthenticateByPin("1"), front, front);
+            front.Orders.Add(next);
+            // another order's tip arrives from another thread while the 5 s flush is writing the first one
+            var handedOn = 0;
+            var logger = new LoggerConfiguration().Filter.ByExcluding(_ =>
+            {
+                if (Interlocked.Exchange(ref handedOn, 1) != 0)
+                    return false;
+                var thread = new Thread(() => RxOrderSubject.ExternalData.OnNext(new OrderExternalData
+                    { OrderId = next.Id, Key = "tip", ExternalData = 1m, Operation = ExternalDataOperation.Add }));
+                thread.Start();
+                thread.Join(1000);
+                return false;
+            }).CreateLogger();
+            using var orderService = new OrderService(logger, front.AuthenticateByPin("1"), front, front);
 
             RxOrderSubject.ExternalData.OnNext(new OrderExternalData
                 { OrderId = order.Id, Key = "tip", ExternalData = 2.5m, Operation = ExternalDataOperation.Add });
-            WaitFor(() => order.ExternalData.ContainsKey("tip"));
+            WaitFor(() => order.ExternalData.ContainsKey("tip") && next.ExternalData.ContainsKey("tip"));
             Assert.Equal(2.5m, orderService.GetExternalData<decimal>(order.Id, "tip"));
+            Assert.Equal(1m, orderService.GetExternalData<decimal>(next.Id, "tip"));
 
             RxOrderSubject.ExternalData.OnNext(new OrderExternalData
                 { OrderId = order.Id, Key = "tip", Operation = ExternalDataOperation.Remove });

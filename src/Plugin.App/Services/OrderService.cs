@@ -26,6 +26,7 @@ namespace Plugin.App.Services
         private delegate void OperationHandler(OrderExternalData data);
         
         private readonly CompositeDisposable _disposables = new CompositeDisposable();
+        private readonly object _lock = new object();
         
         private readonly IOperationService _operationService;
         private readonly ICredentials _credentials;
@@ -61,8 +62,11 @@ namespace Plugin.App.Services
                 .Interval(TimeSpan.FromSeconds(5))
                 .Subscribe(_ =>
                 {
-                    WriteExternalData();
-                    RemoveExternalData();
+                    lock (_lock)
+                    {
+                        WriteExternalData();
+                        RemoveExternalData();
+                    }
                 })
                 .DisposeWith(_disposables);
         }
@@ -133,7 +137,8 @@ namespace Plugin.App.Services
         {
             if (_operation.ContainsKey(data.Operation))
             {
-                _operation[data.Operation].Invoke(data);
+                lock (_lock)
+                    _operation[data.Operation].Invoke(data);
             }
         }
         
