@@ -76,10 +76,10 @@ namespace Plugin.App.Tests
             front.PaymentTypes.Add(new FrontStandIn.PaymentType { Name = "N-Genius", PaymentSystemKey = "Plugin_NGeniusPayment" });
             front.PaymentTypes.Add(new FrontStandIn.PaymentType { Name = "Card", PaymentSystemKey = "CardPayment" });
 
-            var payment = new PaymentService(new CachingService(), front, Logger.None).GetPayment(GeneralConstantsService.PaymentKey);
+            var paymentService = new PaymentService(new CachingService(), front, Logger.None);
 
-            Assert.Equal("N-Genius", payment.Name);
-            Assert.Null(new PaymentService(new CachingService(), front, Logger.None).GetPayment("Plugin_UnknownPayment"));
+            Assert.Equal("N-Genius", paymentService.GetPayment(GeneralConstantsService.PaymentKey).Name);
+            Assert.Null(paymentService.GetPayment("Plugin_UnknownPayment"));
         }
 
         [Fact]
