@@ -28,7 +28,7 @@ namespace Plugin.App.Services
         /// <inheritdoc />
         public IPaymentType GetPayment(string paymentKey)
         {
-            var result = _cache.GetOrAdd(paymentKey, (cacheEntity) =>
+            return _cache.GetOrAdd(paymentKey, (cacheEntry) =>
             {
                 IPaymentType paymentType = null;
 
@@ -36,7 +36,7 @@ namespace Plugin.App.Services
                 {
                     if (_operationService.GetPaymentSystemKey(payment).ToContains(paymentKey))
                     {
-                        cacheEntity.SlidingExpiration = TimeSpan.FromDays(1);
+                        cacheEntry.SlidingExpiration = TimeSpan.FromDays(1);
                         paymentType = payment;
                     }
                 });
@@ -45,8 +45,6 @@ namespace Plugin.App.Services
 
                 return paymentType;
             });
-
-            return result;
         }
     }
 }
