@@ -35,12 +35,12 @@ namespace Plugin.App.Wpf.ViewModels
         private CultureInfo? _cultureInfo;
 
         /// <summary>
-        /// Subscriber contenier
+        /// Subscriber container
         /// </summary>
         private readonly CompositeDisposable _disposables;
 
         /// <summary>
-        /// Payment service
+        /// Tips service
         /// </summary>
         private readonly ITipsService _tipsService;
 
